@@ -249,13 +249,13 @@ public class GameController : UnitySingleton<GameController>
         btnVideoAD.onClick.AddListener(Singleton<MobileUtil>.Instance.VideoAD);
         btnBack.onClick.AddListener(BackToStartScene);
 
-        Transform tf = GameObject.Find("Buildings").transform;
+        Transform tfBuildings = GameObject.Find("Buildings").transform;
 
         // The first nine children fill array_tfBuilding. More than nine would go past the array's
         // end, and fewer leave empty slots that GetPos reads.
-        for (int i = 0; i < tf.childCount; i++)
+        for (int i = 0; i < tfBuildings.childCount; i++)
         {
-            Transform tfTemp = tf.GetChild(i);
+            Transform tfTemp = tfBuildings.GetChild(i);
             array_tfBuilding[i] = tfTemp;
         }
 
