@@ -41,6 +41,7 @@ public class MachManager : UnitySingleton<MachManager>
         InitTrashEnumList();
         SetPlayerSelf();
         StartCoroutine(SetPlayerAI());
+        StartCoroutine(SetTextPercent());
         DontDestroyOnLoad(this);
     }
 

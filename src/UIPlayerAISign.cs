@@ -152,6 +152,12 @@ public class UIPlayerAISign : MonoBehaviour
         f_showHeight = Screen.height / 2 - f_devValue;
     }
 
+    void InitSignInfo()
+    {
+        list_PlayerAI = UnitySingleton<PlayerManager>.Instance.list_playerAI;
+        tfPlayerSelf = UnitySingleton<PlayerManager>.Instance.playerSelf.transform;
+    }
+
     /// <summary>
     /// 更新玩家AI
     /// </summary>
