@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -536,7 +537,9 @@ namespace UnityEngine
             }
         }
 
-        static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }
+        static readonly JsonSerializerOptions Options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, Options)); }
 
         public static int GetInt(string key) => Data.Ints.TryGetValue(key, out int v) ? v : 0;
         public static string GetString(string key) => Data.Strings.TryGetValue(key, out string v) ? v : "";
