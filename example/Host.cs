@@ -96,7 +96,15 @@ public static class Host
         T target = go.GetComponent<T>();
         if (target == null)
             return path + " has no " + typeof(T).Name;
-        action(target);
+        try
+        {
+            action(target);
+        }
+        catch (Exception e)
+        {
+            // As the engine does for a UI event: the error is logged and the game goes on.
+            Debug.LogException(e);
+        }
         Step();
         return "";
     }
