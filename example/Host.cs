@@ -75,7 +75,7 @@ public static class Host
                 Engine.Run(Number(arg));
                 return "";
             case "show":
-                return Show(arg);
+                return Show(arg == null ? null : line.Trim().Substring(words[0].Length).Trim());
             case "quit":
                 Application.Quit();
                 return "";

@@ -68,6 +68,7 @@ public static class Scenes
         player.AddComponent<SpriteRenderer>();
         player.AddComponent<Collider2D>().size = new Vector2(5, 5);
         player.GetComponent<Collider2D>().isTrigger = true;
+        player.AddComponent<Rigidbody2D>();
         player.AddComponent<Animator>();
         World("namePos", player.transform, 0, 4);
         Engine.AddResource(GameDefine.PATH_PLAYER, player);

@@ -29,7 +29,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Joystick_MovesThePlayerAndTurnsItsSprite_NoInputNoMove()
+    public void Joystick_MovesThePlayerAndTurnsItsSprite_NoInputNoMove_BorderStopsIt()
     {
         StartMatch();
         Self.B_invulnerability = true;
@@ -46,6 +46,9 @@ public class MatchTests : GameTest
         Vector3 still = Self.transform.position;
         Run("wait 1");
         Assert.Equal(still, Self.transform.position);
+
+        Run("stick 1 0", "wait 20");
+        Assert.InRange(Self.transform.position.x, 15f, 20f);
     }
 
     [Fact]

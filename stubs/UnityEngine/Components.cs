@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's built-in components and assets (Camera, SpriteRenderer, Sprite,
-// AudioClip, AudioSource, Animator, Collider2D, RectTransformUtility): only the members the game's
+// AudioClip, AudioSource, Animator, Collider2D, Rigidbody2D, RectTransformUtility): only the members the game's
 // scripts and the console host call. Nothing is drawn and no sound is made.
 namespace UnityEngine
 {
@@ -68,6 +68,11 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         public bool isTrigger;
+    }
+
+    /// <summary>Marks the object that moves when its solid collider overlaps another solid one.</summary>
+    public class Rigidbody2D : Component
+    {
     }
 
     public static class RectTransformUtility

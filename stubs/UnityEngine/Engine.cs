@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's player loop and its static services (Time, Screen, Input,
 // Application, PlayerPrefs, Resources, Debug, SceneManager). Engine is the host's handle on it:
 // the console start in example/ registers scenes and resources here and runs frames.
-// One frame is one fixed step of 0.02 s: Start of new scripts, FixedUpdate, trigger messages,
-// coroutines waiting on WaitForFixedUpdate, Update, Invoke timers, other coroutines, LateUpdate,
-// then a pending scene load.
+// One frame is one fixed step of 0.02 s: Start of new scripts, FixedUpdate, physics (solid bodies
+// pushed out of solid colliders, then trigger messages), coroutines waiting on WaitForFixedUpdate,
+// Update, Invoke timers, other coroutines, LateUpdate, then a pending scene load.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -420,24 +420,12 @@ namespace UnityEngine
             }
         }
 
-        // ---- triggers ----
+        // ---- physics: solid bodies, then triggers ----
 
         static void Physics()
         {
-            var boxes = new List<(Collider2D c, float x0, float y0, float x1, float y1)>();
-            foreach (GameObject go in objects)
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                foreach (Component comp in go.components)
-                {
-                    if (!(comp is Collider2D col) || !col.enabled || col.destroyed)
-                        continue;
-                    Vector3 p = go.transform.position, s = go.transform.lossyScale;
-                    float hx = Math.Abs(col.size.x * s.x) / 2, hy = Math.Abs(col.size.y * s.y) / 2;
-                    boxes.Add((col, p.x - hx, p.y - hy, p.x + hx, p.y + hy));
-                }
-            }
+            PushOutBodies();
+            var boxes = Boxes();
             boxes.Sort((a, b) => a.x0.CompareTo(b.x0));
             var current = new HashSet<(Collider2D, Collider2D)>();
             var events = new List<(string, Collider2D, Collider2D)>();
@@ -462,6 +450,51 @@ namespace UnityEngine
             {
                 SendToObject(a.gameObject, method, b);
                 SendToObject(b.gameObject, method, a);
+            }
+        }
+
+        static List<(Collider2D c, float x0, float y0, float x1, float y1)> Boxes()
+        {
+            var boxes = new List<(Collider2D c, float x0, float y0, float x1, float y1)>();
+            foreach (GameObject go in objects)
+            {
+                if (!go.activeInHierarchy)
+                    continue;
+                foreach (Component comp in go.components)
+                {
+                    if (!(comp is Collider2D col) || !col.enabled || col.destroyed)
+                        continue;
+                    Vector3 p = go.transform.position, s = go.transform.lossyScale;
+                    float hx = Math.Abs(col.size.x * s.x) / 2, hy = Math.Abs(col.size.y * s.y) / 2;
+                    boxes.Add((col, p.x - hx, p.y - hy, p.x + hx, p.y + hy));
+                }
+            }
+            return boxes;
+        }
+
+        // Where two solid colliders overlap, the object with a Rigidbody2D is moved out of the
+        // other along the axis of the smaller overlap; a collider without a body stays put.
+        static void PushOutBodies()
+        {
+            var solids = Boxes().Where(b => !b.c.isTrigger).ToList();
+            foreach (var body in solids.Where(b => b.c.GetComponent<Rigidbody2D>() != null))
+            {
+                Transform t = body.c.transform;
+                float w = body.x1 - body.x0, h = body.y1 - body.y0;
+                foreach (var other in solids)
+                {
+                    Vector3 p = t.position;
+                    float x0 = p.x - w / 2, y0 = p.y - h / 2;
+                    float dx = Math.Min(x0 + w, other.x1) - Math.Max(x0, other.x0);
+                    float dy = Math.Min(y0 + h, other.y1) - Math.Max(y0, other.y0);
+                    if (other.c.gameObject == body.c.gameObject || dx <= 0 || dy <= 0)
+                        continue;
+                    if (dx < dy)
+                        p.x += p.x < (other.x0 + other.x1) / 2 ? -dx : dx;
+                    else
+                        p.y += p.y < (other.y0 + other.y1) / 2 ? -dy : dy;
+                    t.position = p;
+                }
             }
         }
 
