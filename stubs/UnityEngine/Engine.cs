@@ -424,8 +424,8 @@ namespace UnityEngine
 
         static void Physics()
         {
-            PushOutBodies();
             var boxes = Boxes();
+            PushOutBodies(boxes);
             boxes.Sort((a, b) => a.x0.CompareTo(b.x0));
             var current = new HashSet<(Collider2D, Collider2D)>();
             var events = new List<(string, Collider2D, Collider2D)>();
@@ -474,27 +474,28 @@ namespace UnityEngine
 
         // Where two solid colliders overlap, the object with a Rigidbody2D is moved out of the
         // other along the axis of the smaller overlap; a collider without a body stays put.
-        static void PushOutBodies()
+        static void PushOutBodies(List<(Collider2D c, float x0, float y0, float x1, float y1)> boxes)
         {
-            var solids = Boxes().Where(b => !b.c.isTrigger).ToList();
-            foreach (var body in solids.Where(b => b.c.GetComponent<Rigidbody2D>() != null))
+            for (int i = 0; i < boxes.Count; i++)
             {
-                Transform t = body.c.transform;
-                float w = body.x1 - body.x0, h = body.y1 - body.y0;
-                foreach (var other in solids)
+                var body = boxes[i];
+                if (body.c.isTrigger || body.c.GetComponent<Rigidbody2D>() == null)
+                    continue;
+                foreach (var other in boxes)
                 {
-                    Vector3 p = t.position;
-                    float x0 = p.x - w / 2, y0 = p.y - h / 2;
-                    float dx = Math.Min(x0 + w, other.x1) - Math.Max(x0, other.x0);
-                    float dy = Math.Min(y0 + h, other.y1) - Math.Max(y0, other.y0);
-                    if (other.c.gameObject == body.c.gameObject || dx <= 0 || dy <= 0)
+                    float dx = Math.Min(body.x1, other.x1) - Math.Max(body.x0, other.x0);
+                    float dy = Math.Min(body.y1, other.y1) - Math.Max(body.y0, other.y0);
+                    if (other.c.isTrigger || other.c.gameObject == body.c.gameObject || dx <= 0 || dy <= 0)
                         continue;
+                    float mx = 0, my = 0;
                     if (dx < dy)
-                        p.x += p.x < (other.x0 + other.x1) / 2 ? -dx : dx;
+                        mx = body.x0 + body.x1 < other.x0 + other.x1 ? -dx : dx;
                     else
-                        p.y += p.y < (other.y0 + other.y1) / 2 ? -dy : dy;
-                    t.position = p;
+                        my = body.y0 + body.y1 < other.y0 + other.y1 ? -dy : dy;
+                    body = (body.c, body.x0 + mx, body.y0 + my, body.x1 + mx, body.y1 + my);
+                    body.c.transform.position += new Vector3(mx, my, 0);
                 }
+                boxes[i] = body;
             }
         }
 
