@@ -259,7 +259,7 @@ public class UIPlayerAISign : MonoBehaviour
 
                     if (postion.y > -f_showHeight && postion.y < f_showHeight)
                     {
-                        postion.x = postion.y / tanPlane;
+                        postion.x = f_showWidth;
                     }
                 }
 

@@ -55,6 +55,17 @@ public class HudTests : GameTest
             Assert.True(System.Math.Abs(System.Math.Abs(p.x) - 570) < 0.5f || System.Math.Abs(System.Math.Abs(p.y) - 290) < 0.5f);
         }
         Assert.False(markers[Players.list_playerAI.IndexOf(near)].gameObject.activeSelf);
+
+        // A marker that moves from the left edge to the right edge turns to face right.
+        foreach (PlayerAI ai in Players.list_playerAI)
+            ai.I_speed = 0;
+        near.transform.position = Away + new Vector3(-40, 1, 0);
+        Run("wait 0.02");
+        near.transform.position = Away + new Vector3(54.43949f, -1.5485086f, 0);
+        Run("wait 0.02");
+        Transform marker = markers[Players.list_playerAI.IndexOf(near)];
+        Assert.Equal(570, marker.localPosition.x);
+        Assert.Equal(180, marker.localRotation.eulerAngles.z, 0.01);
     }
 
     [Fact]
