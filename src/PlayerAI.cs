@@ -95,7 +95,9 @@ public class PlayerAI : IPlayer
         else if (collision.tag == "AI")
         {
             PlayerAI enemy = collision.transform.GetComponent<PlayerAI>();
-            UnitySingleton<PlayerManager>.Instance.CheckKill(this,enemy);
+            // Both AIs get this message, so only the larger one settles the fight.
+            if (F_originalScale > enemy.F_originalScale)
+                UnitySingleton<PlayerManager>.Instance.CheckKill(this,enemy);
         }
     }
 

@@ -161,6 +161,7 @@ public class PlayerManager : UnitySingleton<PlayerManager>
             }
             else
             {
+                player2.Dead();
                 player2.gameObject.SetActive(false);
                 ResetPos(player2);
             }

@@ -173,8 +173,15 @@ public class MatchTests : GameTest
 
         c.F_originalScale = 0.5f;
         a.B_invulnerability = true;
+        b.I_score = 50;
+        int scoreBefore = c.I_score, killsShown = 0;
+        System.Action<IPlayer, IPlayer> countKill = (killer, killed) => killsShown++;
+        EventCenter.AddListener(EGameEvent.eGameEvent_UIKillShow, countKill);
         c.transform.position = spot;
         Run("wait 0.02");
+        EventCenter.RemoveListener(EGameEvent.eGameEvent_UIKillShow, countKill);
+        Assert.Equal(1, killsShown);
+        Assert.Equal(scoreBefore + 10, c.I_score);
         Assert.Equal(0, a.I_deadNum);
         Assert.Equal(1, b.I_deadNum);
         Assert.Equal(1, c.I_killEnemyNum);
