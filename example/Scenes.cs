@@ -287,9 +287,9 @@ public static class Scenes
         Transform claim = UI<Button>("BtnVideoADReward", reward).transform;
         UI("tfCoin", claim);
         UI<Image>("RewardCoinsBg", reward, false);
-        // One coin for each of the reward text's 16 steps.
+        // Ten coins; the reward text goes up one step as each lands.
         Transform coins = UI("RewardCoins", reward, false).transform;
-        for (int i = 0; i < 16; i++)
+        for (int i = 0; i < 10; i++)
             UI<Image>("coin" + i, coins);
         UI("TargetPos", reward);
     }

@@ -639,7 +639,7 @@ public class GameController : UnitySingleton<GameController>
             tfCoin.DOScale(1f, 0.1f);
         });
 
-        tfCoin.Find("TextCoin").GetComponent<Text>().text = ((int)(scoreTemp += scoreInterval)).ToString();
+        tfCoin.Find("TextCoin").GetComponent<Text>().text = ((int)Math.Round(scoreTemp += scoreInterval)).ToString();
     }
 
     double scoreTemp;
@@ -659,9 +659,9 @@ public class GameController : UnitySingleton<GameController>
             num *= 2;
         }
 
-        // The reward is shown as 16 equal text steps. For example, a score of 40 doubles to 80,
-        // giving a step of 5.
-        scoreInterval = Convert.ToDouble(Convert.ToDouble(num) / Convert.ToDouble(16));
+        // The reward is shown in equal text steps, one for each coin. For example, a score of 40
+        // doubles to 80, giving a step of 8 with ten coins.
+        scoreInterval = Convert.ToDouble(Convert.ToDouble(num) / Convert.ToDouble(tfCoins.childCount));
 
         // scoreTemp starts at the balance before the reward, and each coin landing adds one step
         // to the shown number.
@@ -674,7 +674,7 @@ public class GameController : UnitySingleton<GameController>
 
         CoinsTween();
         // The new total is saved right away, while the shown number catches up later through the
-        // animation. The saved and shown coins only match if 16 coins land.
+        // animation. The saved and shown coins match once every coin has landed.
         num += PlayerPrefs.GetInt("PlayerSelfCoin");
         PlayerPrefs.SetInt("PlayerSelfCoin", num);
     }

@@ -285,9 +285,8 @@ public class IPlayer : MonoBehaviour
     /// </summary>
     public void ReduceBody()
     {
-        // Below the minimum, only the displayed size is clamped and the stored value is kept. From
-        // 0.15 with a change of 0.05, the stored size drops to 0.10 on this hit and is shown as
-        // 0.14 on the next one.
+        // Below the minimum, only the displayed size is clamped and the stored value is kept. A hit
+        // stops at the minimum: from 0.15 with a change of 0.05, the size drops to 0.14.
         if (F_originalScale < F_minScale)
         {
             transform.localScale = new Vector3(F_minScale, F_minScale, 0);
@@ -295,6 +294,10 @@ public class IPlayer : MonoBehaviour
         else
         {
             F_originalScale -= F_changeScale;
+            if (F_originalScale < F_minScale)
+            {
+                F_originalScale = F_minScale;
+            }
             transform.localScale = new Vector3(F_originalScale, F_originalScale, 0);
         }
     }

@@ -37,7 +37,7 @@ public class MobileController : UnitySingleton<MobileController>
         while (time >= 0)
         {
             time--;
-            if (time <= 0)
+            if (time == 0)
             {
                 Singleton<MobileUtil>.Instance.BannerAD();
                 b_bannerAdShowed = true;

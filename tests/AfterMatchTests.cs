@@ -123,7 +123,7 @@ public class AfterMatchTests : GameTest
         Run("wait 28");
         Assert.Equal(0, Count(banner));
         Run("wait 2");
-        Assert.True(Count(banner) >= 1);
+        Assert.Equal(1, Count(banner));
 
         int banners = Count(banner);
         Run("pause");
