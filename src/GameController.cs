@@ -255,8 +255,7 @@ public class GameController : UnitySingleton<GameController>
         // end, and fewer leave empty slots that GetPos reads.
         for (int i = 0; i < tfBuildings.childCount; i++)
         {
-            Transform tfTemp = tfBuildings.GetChild(i);
-            array_tfBuilding[i] = tfTemp;
+            array_tfBuilding[i] = tfBuildings.GetChild(i);
         }
 
         AddEventListener();
@@ -599,13 +598,13 @@ public class GameController : UnitySingleton<GameController>
 
     IEnumerator CoinsTween2()
     {
-        foreach (var item in tfCoins)
+        foreach (Transform item in tfCoins)
         {
-            (item as Transform).DOScale(1.2f, 0.15f).OnComplete(() =>
+            item.DOScale(1.2f, 0.15f).OnComplete(() =>
             {
-                (item as Transform).DOScale(0.8f, 0.05f).OnComplete(() =>
+                item.DOScale(0.8f, 0.05f).OnComplete(() =>
                 {
-                    (item as Transform).DOScale(1f, 0.05f);
+                    item.DOScale(1f, 0.05f);
                 });
             });
         }
@@ -615,11 +614,11 @@ public class GameController : UnitySingleton<GameController>
 
         // Each coin takes 0.6s to land and starts 0.1s after the one before. Each landing hides
         // that coin and moves the shown coin count up one step.
-        foreach (var item in tfCoins)
+        foreach (Transform item in tfCoins)
         {
-            (item as Transform).DOMove(tfTargetPos.position, 0.6f).SetEase(Ease.OutCirc).OnComplete(() =>
+            item.DOMove(tfTargetPos.position, 0.6f).SetEase(Ease.OutCirc).OnComplete(() =>
             {
-                (item as Transform).gameObject.SetActive(false);
+                item.gameObject.SetActive(false);
                 CoinTextTween();
             });
 
@@ -661,7 +660,7 @@ public class GameController : UnitySingleton<GameController>
 
         // The reward is shown in equal text steps, one for each coin. For example, a score of 40
         // doubles to 80, giving a step of 8 with ten coins.
-        scoreInterval = Convert.ToDouble(Convert.ToDouble(num) / Convert.ToDouble(tfCoins.childCount));
+        scoreInterval = (double)num / tfCoins.childCount;
 
         // scoreTemp starts at the balance before the reward, and each coin landing adds one step
         // to the shown number.

@@ -210,11 +210,10 @@ public class UIPlayerAISign : MonoBehaviour
         v_crossValue = tfPlayerSelf.InverseTransformDirection(v_crossValue);
 
         // 获得 wordToScreen
-        Vector3 pAI = Camera.main.WorldToScreenPoint(playeAI.transform.position);
+        Vector2 screenPointAI = Camera.main.WorldToScreenPoint(playeAI.transform.position);
         // A marker is shown when the AI's screen point is within 70 px of an edge or beyond it, or
         // when the AI is behind the player. Points behind the camera can still project inside the
         // screen, so the dot test covers them.
-        Vector2 screenPointAI = pAI;
         
         // 计算显示物体的逻辑
         if (screenPointAI.x < f_devValue || screenPointAI.x > Screen.width - f_devValue
