@@ -69,9 +69,9 @@ public class AccountDataUtil : Singleton<AccountDataUtil>
             return null;
         }
         MemoryStream stream = new MemoryStream(data);
-        BinaryReader reporter = new BinaryReader(stream);
+        BinaryReader reader = new BinaryReader(stream);
 
-        string playerName = reporter.ReadString();
+        string playerName = reader.ReadString();
 
         return playerName;
     }

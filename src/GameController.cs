@@ -64,9 +64,9 @@ public class GameController : UnitySingleton<GameController>
 
     //--------------------------------
 
-    NameItemComponent[] array_tfPlayerName = new NameItemComponent[8];   // 玩家角色名称
+    NameItemComponent[] array_playerName = new NameItemComponent[8];   // 玩家角色名称
 
-    NameItemComponent[] array_tfGarbageName = new NameItemComponent[160];   // 垃圾名称
+    NameItemComponent[] array_garbageName = new NameItemComponent[160];   // 垃圾名称
 
     //--------------------------------
 
@@ -75,7 +75,7 @@ public class GameController : UnitySingleton<GameController>
     private Transform tfPanelSettle;
     private Transform tfPanelReward;
 
-    Image[] array_tfRankImage = new Image[3];  // 排行榜前三的ICON
+    Image[] array_rankImage = new Image[3];  // 排行榜前三的ICON
     private Transform tfTipKill;
     private Image imgKillBg;
     private Image imgKillIcon;
@@ -90,7 +90,7 @@ public class GameController : UnitySingleton<GameController>
 
     private Transform tfPlayerAISign;
 
-    Text[] array_tfRankName = new Text[3]; // 排行榜前三的名字展示
+    Text[] array_rankName = new Text[3]; // 排行榜前三的名字展示
     Transform[] array_tfRank = new Transform[4];  // 三名和玩家自己的信息展示面板
 
     // 名称
@@ -167,12 +167,12 @@ public class GameController : UnitySingleton<GameController>
         textTip = tfTipScore.Find("textTip").GetComponent<Text>();
 
         // 排行版
-        array_tfRankImage[0] = tfPanelSettle.Find("rankIcon/Mask/rank1").GetComponent<Image>();
-        array_tfRankImage[1] = tfPanelSettle.Find("rankIcon/Mask/rank2").GetComponent<Image>();
-        array_tfRankImage[2] = tfPanelSettle.Find("rankIcon/Mask/rank3").GetComponent<Image>();
-        array_tfRankName[0] = tfPanelSettle.Find("rankNames/rank1").GetComponent<Text>();
-        array_tfRankName[1] = tfPanelSettle.Find("rankNames/rank2").GetComponent<Text>();
-        array_tfRankName[2] = tfPanelSettle.Find("rankNames/rank3").GetComponent<Text>();
+        array_rankImage[0] = tfPanelSettle.Find("rankIcon/Mask/rank1").GetComponent<Image>();
+        array_rankImage[1] = tfPanelSettle.Find("rankIcon/Mask/rank2").GetComponent<Image>();
+        array_rankImage[2] = tfPanelSettle.Find("rankIcon/Mask/rank3").GetComponent<Image>();
+        array_rankName[0] = tfPanelSettle.Find("rankNames/rank1").GetComponent<Text>();
+        array_rankName[1] = tfPanelSettle.Find("rankNames/rank2").GetComponent<Text>();
+        array_rankName[2] = tfPanelSettle.Find("rankNames/rank3").GetComponent<Text>();
 
         // 角色名称
         tfPlayerNameParent = tfCanvas.Find("PlayerName");
@@ -180,7 +180,7 @@ public class GameController : UnitySingleton<GameController>
 
         // A fixed pool of 8 player labels. UpdateUIPlayerNamePosition indexes it by list position,
         // so more than 8 players would go past its end.
-        for (int i = 0; i < array_tfPlayerName.Length; i++)
+        for (int i = 0; i < array_playerName.Length; i++)
         {
             Transform tf = Instantiate(tfPlayerNameDemo);
             tf.gameObject.name = "playerName" + i;
@@ -193,7 +193,7 @@ public class GameController : UnitySingleton<GameController>
             nameItem.rectTf = tf.GetComponent<RectTransform>();
             nameItem.textName = tf.GetComponent<Text>();
 
-            array_tfPlayerName[i] = nameItem;
+            array_playerName[i] = nameItem;
         }
 
         // 垃圾名称
@@ -203,7 +203,7 @@ public class GameController : UnitySingleton<GameController>
         tfGarbageNameDemo = tfPlayerNameParent.Find("name");
 
         // A fixed pool of 160 item labels. The index sent with each update must stay below 160.
-        for (int i = 0; i < array_tfGarbageName.Length; i++)
+        for (int i = 0; i < array_garbageName.Length; i++)
         {
             Transform tf = Instantiate(tfGarbageNameDemo);
             tf.gameObject.name = "playerName" + i;
@@ -216,7 +216,7 @@ public class GameController : UnitySingleton<GameController>
             nameItem.rectTf = tf.GetComponent<RectTransform>();
             nameItem.textName = tf.GetComponent<Text>();
 
-            array_tfGarbageName[i] = nameItem;
+            array_garbageName[i] = nameItem;
         }
 
         array_tfRank[0] = tfPanelSettle.Find("rank_list/rank1");
@@ -469,22 +469,22 @@ public class GameController : UnitySingleton<GameController>
 
     void ImmediatelyResurgence()
     {
-        int num = PlayerPrefs.GetInt("PlayerSelfCoin");
+        int coins = PlayerPrefs.GetInt("PlayerSelfCoin");
 
         // Reviving costs 200 coins. Below that the price text is swapped for the tip and no coins
         // are taken.
-        if (num < 200)
+        if (coins < 200)
         {
             btnImmediatelyResurgence.transform.Find("TextScore").gameObject.SetActive(false);
             btnImmediatelyResurgence.transform.Find("tip").gameObject.SetActive(true);
             return;
         }
 
-        num -= 200;
+        coins -= 200;
         // Coins are taken and saved before the revive event is broadcast, so listeners see the new
         // balance.
-        PlayerPrefs.SetInt("PlayerSelfCoin", num);
-        tfCoin.Find("TextCoin").GetComponent<Text>().text = num.ToString();
+        PlayerPrefs.SetInt("PlayerSelfCoin", coins);
+        tfCoin.Find("TextCoin").GetComponent<Text>().text = coins.ToString();
 
         OperationPanelResurgence(false);
         B_gameStop = false;
@@ -508,8 +508,8 @@ public class GameController : UnitySingleton<GameController>
         {
             if (i < 3)
             {
-                array_tfRankImage[i].sprite = UnitySingleton<MachManager>.Instance.Array_trashSprite[(int)players[i].E_trashType];
-                array_tfRankName[i].text = players[i].Str_name;
+                array_rankImage[i].sprite = UnitySingleton<MachManager>.Instance.Array_trashSprite[(int)players[i].E_trashType];
+                array_rankName[i].text = players[i].Str_name;
                 array_tfRank[i].Find("name").GetComponent<Text>().text = players[i].Str_name;
                 array_tfRank[i].Find("score").GetComponent<Text>().text = players[i].I_score.ToString() + "分";
                 array_tfRank[i].Find("kill").GetComponent<Text>().text = "x" + players[i].I_killEnemyNum;
@@ -527,13 +527,13 @@ public class GameController : UnitySingleton<GameController>
             {
                 textCoin.text = "x " + players[i].I_score.ToString();
 
-                int num = PlayerPrefs.GetInt("PlayerSelfCoin");
+                int coins = PlayerPrefs.GetInt("PlayerSelfCoin");
                 // The local player's match score is added to the saved coins once per settle
                 // event. A second event for the same match would add it again.
-                num += players[i].I_score;
-                tfCoin.Find("TextCoin").GetComponent<Text>().text = num.ToString();
+                coins += players[i].I_score;
+                tfCoin.Find("TextCoin").GetComponent<Text>().text = coins.ToString();
 
-                PlayerPrefs.SetInt("PlayerSelfCoin", num);
+                PlayerPrefs.SetInt("PlayerSelfCoin", coins);
 
                 // Ranks 1 to 3 already appear in the top slots, so the extra own-rank row is
                 // hidden. Rank 4 or worse fills rank slot 3 with the player's own line.
@@ -646,21 +646,21 @@ public class GameController : UnitySingleton<GameController>
 
     void GetReward()
     {
-        int num = UnitySingleton<PlayerManager>.Instance.playerSelf.I_score;
+        int reward = UnitySingleton<PlayerManager>.Instance.playerSelf.I_score;
 
         // A zero score still pays a flat 30 coins. Any other score pays double.
-        if (num == 0)
+        if (reward == 0)
         {
-            num += 30;
+            reward += 30;
         }
         else
         {
-            num *= 2;
+            reward *= 2;
         }
 
         // The reward is shown in equal text steps, one for each coin. For example, a score of 40
         // doubles to 80, giving a step of 8 with ten coins.
-        scoreInterval = (double)num / tfCoins.childCount;
+        scoreInterval = (double)reward / tfCoins.childCount;
 
         // scoreTemp starts at the balance before the reward, and each coin landing adds one step
         // to the shown number.
@@ -674,8 +674,8 @@ public class GameController : UnitySingleton<GameController>
         CoinsTween();
         // The new total is saved right away, while the shown number catches up later through the
         // animation. The saved and shown coins match once every coin has landed.
-        num += PlayerPrefs.GetInt("PlayerSelfCoin");
-        PlayerPrefs.SetInt("PlayerSelfCoin", num);
+        reward += PlayerPrefs.GetInt("PlayerSelfCoin");
+        PlayerPrefs.SetInt("PlayerSelfCoin", reward);
     }
 
     public void StartGame()
@@ -732,28 +732,28 @@ public class GameController : UnitySingleton<GameController>
             IPlayer player = playerALL[i];
             Vector2 posTemp = player.Tf_name.position;
             Vector2 pos2 = WorldToUGUIPosition(tfCanvas.GetComponent<RectTransform>(), uiCamera, posTemp);
-            array_tfPlayerName[i].rectTf.localPosition = pos2;
+            array_playerName[i].rectTf.localPosition = pos2;
             // The label is still moved, but left blank while the player is reviving.
             if (player.B_Resurgence)
             {
-                array_tfPlayerName[i].textName.text = string.Empty;
+                array_playerName[i].textName.text = string.Empty;
                 continue;
             }
 
             if (player.B_playerSelf)
             {
-                array_tfPlayerName[i].textName.text = UnitySingleton<MachManager>.Instance.Str_nameTrashSelf;
+                array_playerName[i].textName.text = UnitySingleton<MachManager>.Instance.Str_nameTrashSelf;
             }
             else
             {
-                array_tfPlayerName[i].textName.text = player.Str_name;
+                array_playerName[i].textName.text = player.Str_name;
             }
         }
     }
 
     private void UpdateUIGarbageNamePosition(int index, Garbage garbage)
     {
-        NameItemComponent nameItem = array_tfGarbageName[index];
+        NameItemComponent nameItem = array_garbageName[index];
 
         // Items off screen, or with B_changeTime set, are blanked and not moved.
         if (IsInView(garbage.transform.position) == false || garbage.B_changeTime)
@@ -830,11 +830,11 @@ public class GameController : UnitySingleton<GameController>
         var from_self_to_dest = new Vector3(otherPosition.x, 0, otherPosition.z) - new Vector3(playerPosition.x, 0, playerPosition.z);
         from_self_to_dest = new Vector3(from_self_to_dest.x, from_self_to_dest.z, 0);
 
-        // Despite its name, cosTheta holds an angle in degrees from screen up, signed by the cross
-        // product's z: positive counterclockwise.
-        float cosTheta = Vector3.Angle(new Vector3(0, 1, 0), from_self_to_dest);
+        // The angle in degrees from screen up, signed by the cross product's z: positive
+        // counterclockwise.
+        float angle = Vector3.Angle(new Vector3(0, 1, 0), from_self_to_dest);
         Vector3 cross = Vector3.Cross(new Vector3(0, 1, 0), from_self_to_dest);
-        cosTheta *= Mathf.Sign(Vector3.Dot(cross, new Vector3(0, 0, 1)));
+        angle *= Mathf.Sign(Vector3.Dot(cross, new Vector3(0, 0, 1)));
 
         //将三角形框移到屏幕边缘 (留10像素的空隙)
         from_self_to_dest = from_self_to_dest.normalized * (Screen.width > Screen.height ? Screen.width - 10 : Screen.height - 10);

@@ -62,7 +62,7 @@ public class GameStartController : MonoBehaviour
 
         // An empty stored name is replaced by the default, which is also saved, so the key is
         // never left empty after this screen.
-        inputFieldNickName.text = SetPlayerName();
+        inputFieldNickName.text = LoadPlayerName();
 
         inputFieldNickName.onEndEdit.AddListener((nickName) =>
         {
@@ -178,10 +178,9 @@ public class GameStartController : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, this reads the saved nickname and also writes the default when none is
-    /// stored.
+    /// Reads the saved nickname, and also writes the default when none is stored.
     /// </summary>
-    private string SetPlayerName()
+    private string LoadPlayerName()
     {
         string oldName = PlayerPrefs.GetString("PlayerSelfName");
         if (string.IsNullOrEmpty(oldName))

@@ -278,13 +278,13 @@ public class GarbageManager : MonoBehaviour
         // position still in the queue. Positions already dequeued are not checked.
         while (true)
         {
-            Vector2 vector2 = new Vector2(Random.Range(leftButtomPosition.x, rightUpPosition.x), Random.Range(leftButtomPosition.y, rightUpPosition.y));
+            Vector2 pos = new Vector2(Random.Range(leftButtomPosition.x, rightUpPosition.x), Random.Range(leftButtomPosition.y, rightUpPosition.y));
             // A point is accepted only inside this loop, on the last building. At least one
             // building must be listed, or the method never returns.
             for (int i = 0; i < UnitySingleton<GameController>.Instance.array_tfBuilding.Length; i++)
             {
                 //离建筑物太近的坐标舍弃，重新获取
-                if (Vector2.Distance(vector2, UnitySingleton<GameController>.Instance.array_tfBuilding[i].position) < 2.5f)
+                if (Vector2.Distance(pos, UnitySingleton<GameController>.Instance.array_tfBuilding[i].position) < 2.5f)
                 {
                     break;
                 }
@@ -292,21 +292,21 @@ public class GarbageManager : MonoBehaviour
                 {
                     if (queue_Pos.Count == 0)
                     {
-                        return vector2;
+                        return pos;
                     }
                     int j = 0;
                     //遍历垃圾队列里的坐标
-                    foreach (Vector2 queue in queue_Pos)
+                    foreach (Vector2 queuedPos in queue_Pos)
                     {
                         //离垃圾太近的坐标舍弃，重新获取
-                        if (Vector2.Distance(vector2, queue) < 1)
+                        if (Vector2.Distance(pos, queuedPos) < 1)
                         {
                             break;
                         }
                         //遍历了所有的坐标都离那些垃圾比较远后，将新坐标返回
                         if (j == queue_Pos.Count - 1)
                         {
-                            return vector2;
+                            return pos;
                         }
                         j++;
                     }

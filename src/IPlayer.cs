@@ -105,7 +105,7 @@ public class IPlayer : MonoBehaviour
 
     public string Str_name { get => s_name; set => s_name = value; }
     public TrashEnum E_trashType { get => e_trashType; set => e_trashType = value; }
-    public float I_speed { get => f_speed; set => f_speed = value; }
+    public float F_speed { get => f_speed; set => f_speed = value; }
     public int I_rankNum { get => i_rankNum; set => i_rankNum = value; }
     public int I_score { get => i_score; set => i_score = value; }
     public int I_killEnemyNum { get => i_killEnemyNum; set => i_killEnemyNum = value; }
@@ -152,7 +152,7 @@ public class IPlayer : MonoBehaviour
     {
         Str_name = name;
         E_trashType = trashEnum;
-        I_speed = speed;
+        F_speed = speed;
         I_scoreNormalChange = scoreNormalChange;
         I_scoreKillChange = scoreKillChange;
         F_originalScale = originalScale;

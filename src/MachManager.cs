@@ -64,8 +64,8 @@ public class MachManager : UnitySingleton<MachManager>
 
         // The int overload excludes the upper bound, so this picks index 0..3. The enum needs at
         // least four values.
-        int iTolerance = UnityEngine.Random.Range(0, 4);
-        TrashEnum trashSelfType = array[iTolerance];
+        int randomIndex = UnityEngine.Random.Range(0, 4);
+        TrashEnum trashSelfType = array[randomIndex];
         E_trashSelf = trashSelfType;
         // Remove drops only the first match, so the second copy of that category stays in the
         // list.

@@ -44,7 +44,7 @@ public class PlayerAI : IPlayer
         {
             transform.localScale = new Vector3(F_originalScale, F_originalScale, 0);
         }
-        transform.position += v3Dir.normalized * I_speed * Time.deltaTime;
+        transform.position += v3Dir.normalized * F_speed * Time.deltaTime;
     }
 
     void AIForwardDirection()

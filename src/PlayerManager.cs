@@ -132,12 +132,12 @@ public class PlayerManager : UnitySingleton<PlayerManager>
             _gameObjectPlayer.name = "PlayerAI" + i;
             _gameObjectPlayer.tag = "AI";
             _gameObjectPlayer.GetComponent<SpriteRenderer>().sortingOrder = i + 1;
-            PlayerAI ps = _gameObjectPlayer.AddComponent<PlayerAI>();
+            PlayerAI playerAI = _gameObjectPlayer.AddComponent<PlayerAI>();
             // AIs move slower than the player (2.2 against 2.5) and take their rank from the spawn
             // index.
-            ps.Init(UnitySingleton<MachManager>.Instance.Array_namePlayerAI[i], UnitySingleton<MachManager>.Instance.List_trashEnumAI[i], 2.2f, i, 6, 10, 0.2f, 0.02f, false);
+            playerAI.Init(UnitySingleton<MachManager>.Instance.Array_namePlayerAI[i], UnitySingleton<MachManager>.Instance.List_trashEnumAI[i], 2.2f, i, 6, 10, 0.2f, 0.02f, false);
 
-            list_playerAI.Add(ps);
+            list_playerAI.Add(playerAI);
         }
 
         // list_playerAll is built from playerSelf, so InitPlayerSelf must already have run.

@@ -22,7 +22,7 @@ public class RankManager : MonoBehaviour
     /// <summary>
     /// 玩家排名组件数组
     /// </summary>
-    private RankItemComponent[] tf_player = new RankItemComponent[8];
+    private RankItemComponent[] array_rankItem = new RankItemComponent[8];
     /// <summary>
     /// 垃圾类型数组
     /// </summary>
@@ -34,7 +34,7 @@ public class RankManager : MonoBehaviour
         // Until the first update event arrives, the list is PlayerManager's full list, read half a
         // second later. GameOver hands on whichever list is current.
         Invoke("InitRankInfo", 0.5f);
-        // Listeners are added after the rows exist, because UpdateRank writes into tf_player.
+        // Listeners are added after the rows exist, because UpdateRank writes into array_rankItem.
         AddEventListener();
     }
 
@@ -87,7 +87,7 @@ public class RankManager : MonoBehaviour
             item.textScore = go.transform.Find("score").GetComponent<Text>();
             item.imgBg = go.GetComponent<Image>();
 
-            tf_player[i] = item;
+            array_rankItem[i] = item;
         }
 
         // These sprites are indexed by E_trashType, so every trash type value must be a valid
@@ -112,15 +112,15 @@ public class RankManager : MonoBehaviour
 
     void UpdateRank()
     {
-        // At most 8 players: tf_player has 8 slots. Rows past the list count keep their previous
+        // At most 8 players: array_rankItem has 8 slots. Rows past the list count keep their previous
         // contents.
         for (int i = 0; i < list_Player.Count; i++)
         {
-            tf_player[i].textName.text = list_Player[i].Str_name;
-            tf_player[i].textScore.text = list_Player[i].I_score.ToString();
-            tf_player[i].imgTrash.sprite = array_trash[(int)list_Player[i].E_trashType];
+            array_rankItem[i].textName.text = list_Player[i].Str_name;
+            array_rankItem[i].textScore.text = list_Player[i].I_score.ToString();
+            array_rankItem[i].imgTrash.sprite = array_trash[(int)list_Player[i].E_trashType];
             // Only the local player's row shows its background highlight.
-            tf_player[i].imgBg.enabled = list_Player[i].B_playerSelf;
+            array_rankItem[i].imgBg.enabled = list_Player[i].B_playerSelf;
             // The rank written back here is the number UIPlayerAISign shows on the markers.
             list_Player[i].I_rankNum = i + 1;
         }

@@ -36,7 +36,7 @@ public class UIPlayerAISign : MonoBehaviour
     /// <summary>
     /// 玩家AI指示器数组
     /// </summary>
-    private PlayerAISignItemComponent[] tf_playerAISign = new PlayerAISignItemComponent[7];
+    private PlayerAISignItemComponent[] array_playerAISign = new PlayerAISignItemComponent[7];
     /// <summary>
     /// AI指示垃圾颜色数组
     /// </summary>
@@ -101,7 +101,7 @@ public class UIPlayerAISign : MonoBehaviour
         // follows AI i.
         for (int i = 0; i < 7; i++)
         {
-            UpdateSign(list_PlayerAI[i], tf_playerAISign[i], tfPlayerSelf);
+            UpdateSign(list_PlayerAI[i], array_playerAISign[i], tfPlayerSelf);
         }
     }
 
@@ -138,7 +138,7 @@ public class UIPlayerAISign : MonoBehaviour
             item.textRankNum = go.transform.Find("Text").GetComponent<Text>();
             item.imgTrash = go.transform.Find("imgTrash").GetComponent<Image>();
 
-            tf_playerAISign[i] = item;
+            array_playerAISign[i] = item;
         }
 
         // Canvas size in UI units; UpdateSign uses it at the end to turn pixel offsets into canvas
@@ -169,20 +169,20 @@ public class UIPlayerAISign : MonoBehaviour
         tfPlayerSelf = _tfPlayerSelf;
     }
 
-    void UpdateSign(PlayerAI playeAI, PlayerAISignItemComponent tfPlayerAISign, Transform tfPlayerSelf)
+    void UpdateSign(PlayerAI playeAI, PlayerAISignItemComponent playerAISign, Transform tfPlayerSelf)
     {
         // AIs waiting to revive get no marker.
         if (playeAI.B_Resurgence)
         {
-            tfPlayerAISign.gameObject.SetActive(false);
+            playerAISign.gameObject.SetActive(false);
             return;
         }
-        tfPlayerAISign.gameObject.SetActive(true);
+        playerAISign.gameObject.SetActive(true);
 
         // 更新排名和垃圾类型
-        tfPlayerAISign.textRankNum.text = playeAI.I_rankNum.ToString();
+        playerAISign.textRankNum.text = playeAI.I_rankNum.ToString();
         // The color table has 4 entries, indexed by E_trashType.
-        tfPlayerAISign.imgTrash.color = array_trashColor[(int)playeAI.E_trashType];
+        playerAISign.imgTrash.color = array_trashColor[(int)playeAI.E_trashType];
 
         Vector3 forwardSelf = tfPlayerSelf.forward;
         Vector3 forwardAIToSelf = (playeAI.transform.position - tfPlayerSelf.position).normalized; // 玩家本体到AI
@@ -235,9 +235,9 @@ public class UIPlayerAISign : MonoBehaviour
                 // 470, 45° gives x = 470 / tan 45° = 470, which is inside, so the marker sits on
                 // the top edge at (470, 470). 80° gives x ≈ 2666, which is outside, so y = 890 ·
                 // tan 10° ≈ 157 and the marker sits on the right edge at (890, 157).
-                float plare = 90 - f_direction;
-                float tanPlane = Mathf.Tan(Mathf.Deg2Rad * plare);
-                postion.x = f_showHeight / tanPlane;
+                float angleFromSide = 90 - f_direction;
+                float tanAngle = Mathf.Tan(Mathf.Deg2Rad * angleFromSide);
+                postion.x = f_showHeight / tanAngle;
 
                 if (postion.x > -f_showWidth && postion.x < f_showWidth)
                 {
@@ -254,7 +254,7 @@ public class UIPlayerAISign : MonoBehaviour
                 else
                 {
                     // Side edge: y is the height at which the ray meets x = f_showWidth.
-                    postion.y = f_showWidth * tanPlane;
+                    postion.y = f_showWidth * tanAngle;
 
                     if (postion.y > -f_showHeight && postion.y < f_showHeight)
                     {
@@ -276,23 +276,23 @@ public class UIPlayerAISign : MonoBehaviour
                     // Turns the marker to face outward from its edge. The unrotated marker is the
                     // left-edge pose, and the rank text gets the opposite angle so it stays
                     // upright.
-                    tfPlayerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
-                    tfPlayerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -180));
+                    playerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
+                    playerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -180));
                 }
                 else if (postion.x == -f_showWidth)
                 {
-                    tfPlayerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
-                    tfPlayerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                    playerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                    playerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 }
                 else if (postion.y == f_showHeight)
                 {
-                    tfPlayerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
-                    tfPlayerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    playerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
+                    playerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
                 }
                 else if (postion.y == -f_showHeight)
                 {
-                    tfPlayerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
-                    tfPlayerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
+                    playerAISign.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    playerAISign.textRankNum.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
                 }
             }
 
@@ -302,12 +302,12 @@ public class UIPlayerAISign : MonoBehaviour
             // becomes about 593. The result is an offset from this transform's origin.
             screenPos.x = postion.x * (uisize.x / Screen.width);
             screenPos.y = postion.y * (uisize.y / Screen.height);
-            tfPlayerAISign.transform.localPosition = screenPos;
+            playerAISign.transform.localPosition = screenPos;
         }
         else
         {
             // AIs that are on screen and in front of the player need no marker.
-            tfPlayerAISign.gameObject.SetActive(false);
+            playerAISign.gameObject.SetActive(false);
         }
     }
 }

@@ -58,7 +58,7 @@ public class HudTests : GameTest
 
         // A marker that moves from the left edge to the right edge turns to face right.
         foreach (PlayerAI ai in Players.list_playerAI)
-            ai.I_speed = 0;
+            ai.F_speed = 0;
         near.transform.position = Away + new Vector3(-40, 1, 0);
         Run("wait 0.02");
         near.transform.position = Away + new Vector3(54.43949f, -1.5485086f, 0);
