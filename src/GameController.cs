@@ -64,9 +64,9 @@ public class GameController : UnitySingleton<GameController>
 
     //--------------------------------
 
-    NameItemComponent[] array_playerName = new NameItemComponent[8];   // 玩家角色名称
+    NameItemComponent[] array_playerName = new NameItemComponent[GameDefine.RANK_COUNT];   // 玩家角色名称
 
-    NameItemComponent[] array_garbageName = new NameItemComponent[160];   // 垃圾名称
+    NameItemComponent[] array_garbageName = new NameItemComponent[GameDefine.ALL_GARBAGE_COUNT];   // 垃圾名称
 
     //--------------------------------
 
@@ -301,7 +301,7 @@ public class GameController : UnitySingleton<GameController>
     {
         // Zoom steps by 0.9 from 7.2: range 0 gives 7.2, range 4 gives 10.8, range 5 gives 11.7.
         // Any result above 12 is ignored and I_adjustCamera keeps its old value.
-        float sizeTemp = 7.2f + adjustRange * 0.9f;
+        float sizeTemp = GameDefine.ADJUST_CAMERA_ORIGINAEL + adjustRange * GameDefine.ADJUST_CAMERA_CHANGE_SCALE;
 
         if (sizeTemp > 12f)
             return;
@@ -314,9 +314,9 @@ public class GameController : UnitySingleton<GameController>
         {
             // Only a growing range overshoots by 0.3 and settles back after 0.2s. An equal or
             // smaller nonzero range changes no size, but is still stored below.
-            uiCamera.DOOrthoSize(sizeTemp + 0.3f, 0.2f).OnComplete(() =>
+            uiCamera.DOOrthoSize(sizeTemp + 0.3f, GameDefine.ADJUST_CAMERA_TIME).OnComplete(() =>
             {
-                uiCamera.DOOrthoSize(sizeTemp, 0.2f);
+                uiCamera.DOOrthoSize(sizeTemp, GameDefine.ADJUST_CAMERA_TIME);
             });
         }
 
@@ -427,7 +427,7 @@ public class GameController : UnitySingleton<GameController>
         // starts.
         Singleton<MobileUtil>.Instance.InterstialAD();
 
-        float amount = 5;
+        float amount = GameDefine.RESURGENCE_TIME;
 
         while (amount > 0)
         {
@@ -435,7 +435,7 @@ public class GameController : UnitySingleton<GameController>
             // most one per frame, so real length depends on frame rate and is not five seconds.
             // The fill ends near 0, not exactly 0.
             amount -= 0.02f;
-            imgResurgenceCircle.fillAmount = amount / 5;
+            imgResurgenceCircle.fillAmount = amount / GameDefine.RESURGENCE_TIME;
             yield return new WaitForSeconds(0.01f);
         }
     }
@@ -473,14 +473,14 @@ public class GameController : UnitySingleton<GameController>
 
         // Reviving costs 200 coins. Below that the price text is swapped for the tip and no coins
         // are taken.
-        if (coins < 200)
+        if (coins < GameDefine.PLAYER_SCORE_RESURENCE_NEED)
         {
             btnImmediatelyResurgence.transform.Find("TextScore").gameObject.SetActive(false);
             btnImmediatelyResurgence.transform.Find("tip").gameObject.SetActive(true);
             return;
         }
 
-        coins -= 200;
+        coins -= GameDefine.PLAYER_SCORE_RESURENCE_NEED;
         // Coins are taken and saved before the revive event is broadcast, so listeners see the new
         // balance.
         PlayerPrefs.SetInt("PlayerSelfCoin", coins);
@@ -539,14 +539,14 @@ public class GameController : UnitySingleton<GameController>
                 // hidden. Rank 4 or worse fills rank slot 3 with the player's own line.
                 if (players[i].I_rankNum < 4)
                 {
-                    imgRankTitle.sprite = Singleton<ResourceLoader>.Instance.LoadSprite("SettleTitle/shangban");
+                    imgRankTitle.sprite = Singleton<ResourceLoader>.Instance.LoadSprite(GameDefine.PATH_SETTLE_TITLE_WIN);
                     imgRankTitle.SetNativeSize();
 
                     array_tfRank[3].gameObject.SetActive(false);
                 }
                 else
                 {
-                    imgRankTitle.sprite = Singleton<ResourceLoader>.Instance.LoadSprite("SettleTitle/jiayou");
+                    imgRankTitle.sprite = Singleton<ResourceLoader>.Instance.LoadSprite(GameDefine.PATH_SETTLE_TITLE_LOSE);
                     imgRankTitle.SetNativeSize();
 
                     array_tfRank[3].gameObject.SetActive(true);

@@ -163,7 +163,7 @@ public class GameStartController : MonoBehaviour
         if (ison)
         {
             StringBuilder path1 = new StringBuilder();
-            path1.Append("GarbageTip");
+            path1.Append(GameDefine.PATH_GARBAGE_TIP);
             path1.Append("/");
             path1.Append(path);
             var sprite = Resources.Load<Sprite>(path1.ToString());

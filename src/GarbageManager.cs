@@ -36,10 +36,10 @@ public class GarbageManager : MonoBehaviour
     /// </summary>
     GameObject idleObj;
 
-    public Sprite[] array_garbageRecyclable = new Sprite[8];
-    public Sprite[] array_garbageDry = new Sprite[8];
-    public Sprite[] array_garbageWet = new Sprite[8];
-    public Sprite[] array_garbageHarmful = new Sprite[8];
+    public Sprite[] array_garbageRecyclable = new Sprite[GameDefine.SINGLE_GARBAGE_COUNT];
+    public Sprite[] array_garbageDry = new Sprite[GameDefine.SINGLE_GARBAGE_COUNT];
+    public Sprite[] array_garbageWet = new Sprite[GameDefine.SINGLE_GARBAGE_COUNT];
+    public Sprite[] array_garbageHarmful = new Sprite[GameDefine.SINGLE_GARBAGE_COUNT];
     public static GarbageManager Instance
     {
         get
@@ -123,10 +123,10 @@ public class GarbageManager : MonoBehaviour
         workObj = new GameObject("work");
         workObj.transform.SetParent(transform);
 
-        go_GarbageItem = Singleton<ResourceLoader>.Instance.Load("Prefab/garbage", workObj.transform);
+        go_GarbageItem = Singleton<ResourceLoader>.Instance.Load(GameDefine.PATH_GARBAGE, workObj.transform);
         go_GarbageItem.SetActive(false);
 
-        go_ShineItem = Singleton<ResourceLoader>.Instance.Load("Prefab/shine", workObj.transform);
+        go_ShineItem = Singleton<ResourceLoader>.Instance.Load(GameDefine.PATH_SHINE, workObj.transform);
         go_ShineItem.SetActive(false);
     }
 
@@ -170,7 +170,7 @@ public class GarbageManager : MonoBehaviour
     {
         for (int j = 0; j < initTime; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < GameDefine.SINGLE_GARBAGE_COUNT; i++)
             {
                 list_garbage.Add(CreateGarbage(array_sprite[i], array_name[i], garbageEnum));
 

@@ -159,8 +159,8 @@ public class IPlayer : MonoBehaviour
         F_changeScale = changeScale;
         B_playerSelf = isSelfPlayer;
         // Every player's size is bounded by 0.14 and 1, whatever originalScale was passed in.
-        F_maxScale = 1;
-        F_minScale = 0.14f;
+        F_maxScale = GameDefine.PLAYER_MAX_SCALE;
+        F_minScale = GameDefine.PLAYER_MIN_SCALE;
 
         //初始化人物
         InitEntity(trashEnum, originalScale);
@@ -200,8 +200,8 @@ public class IPlayer : MonoBehaviour
     public virtual void ExtraScore()
     {
         // A fixed bonus of 30 points plus 0.1 size, still capped at F_maxScale.
-        AddScore(30);
-        AddBody(0.1f);
+        AddScore(GameDefine.PLAYER_SCORE_EXTRA_AI);
+        AddBody(GameDefine.PLAYER_SCORE_EXTRA_BODY);
     }
 
     /// <summary>
@@ -344,7 +344,7 @@ public class IPlayer : MonoBehaviour
         // trigger.
         if(tf_killAni == null)
         {
-            tf_killAni = Singleton<ResourceLoader>.Instance.Load("Prefab/killAim", transform).transform;
+            tf_killAni = Singleton<ResourceLoader>.Instance.Load(GameDefine.PATH_KILL_EFFECT, transform).transform;
             tf_killAni.localScale = new Vector3(2.5f, 2.5f, 0);
         }
 

@@ -15,12 +15,12 @@ public class MachManager : UnitySingleton<MachManager>
     private string str_nameTrashSelf;
 
     private List<TrashEnum> list_trashEnumAI = new List<TrashEnum>();
-    private string[] array_namePlayerAI = new string[7];
+    private string[] array_namePlayerAI = new string[GameDefine.PLAYER_AI_COUNT];
 
     public Transform tfPlayerSelf;
     public Transform[] array_tfPlayerAI;
 
-    private Sprite[] array_trashSprite = new Sprite[4];
+    private Sprite[] array_trashSprite = new Sprite[GameDefine.TRASH_COUNT];
     public Text textPercent;
     private int i_percent;
 
@@ -64,7 +64,7 @@ public class MachManager : UnitySingleton<MachManager>
 
         // The int overload excludes the upper bound, so this picks index 0..3. The enum needs at
         // least four values.
-        int randomIndex = UnityEngine.Random.Range(0, 4);
+        int randomIndex = UnityEngine.Random.Range(0, GameDefine.TRASH_COUNT);
         TrashEnum trashSelfType = array[randomIndex];
         E_trashSelf = trashSelfType;
         // Remove drops only the first match, so the second copy of that category stays in the

@@ -108,7 +108,7 @@ public class PlayerManager : UnitySingleton<PlayerManager>
     IEnumerator InitPlayerSelf()
     {
         yield return new WaitForFixedUpdate();
-        GameObject _gameObjectPlayer = Singleton<ResourceLoader>.Instance.Load("Prefab/player", tf_playerSelfNode);
+        GameObject _gameObjectPlayer = Singleton<ResourceLoader>.Instance.Load(GameDefine.PATH_PLAYER, tf_playerSelfNode);
         _gameObjectPlayer.name = "PlayerSelf";
         _gameObjectPlayer.tag = "Player";
         _gameObjectPlayer.GetComponent<SpriteRenderer>().sortingOrder = 0;
@@ -116,7 +116,7 @@ public class PlayerManager : UnitySingleton<PlayerManager>
         PlayerSelf ps = _gameObjectPlayer.AddComponent<PlayerSelf>();
         // Arguments: speed 2.5, rank 8, normal score step 6, kill step 10, scale 0.2, scale step
         // 0.02. Sorting order 0 draws the player beneath the AIs.
-        ps.Init(UnitySingleton<MachManager>.Instance.Str_namePlayerSelf, UnitySingleton<MachManager>.Instance.E_trashSelf, 2.5f, 8, 6, 10, 0.2f, 0.02f, true);
+        ps.Init(UnitySingleton<MachManager>.Instance.Str_namePlayerSelf, UnitySingleton<MachManager>.Instance.E_trashSelf, GameDefine.PLAYER_SPEED_SELF, GameDefine.RANK_COUNT, GameDefine.PLAYER_SCORE_NORMAL_SELF, GameDefine.PLAYER_SCORE_KILL_SELF, GameDefine.PLAYER_ORIGINAEL_SCALE_SELF, GameDefine.PLAYER_CHANGE_SCALE_SELF, true);
         playerSelf = ps;
         EventCenter.Broadcast(EGameEvent.eGameEvent_StartUpdateCamera, _gameObjectPlayer.transform);
         EventCenter.Broadcast(EGameEvent.eGameEvent_UIAdjustCamera, 0);
@@ -126,16 +126,16 @@ public class PlayerManager : UnitySingleton<PlayerManager>
     {
         list_playerAI.Clear();
         yield return new WaitForFixedUpdate();
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < GameDefine.PLAYER_AI_COUNT; i++)
         {
-            GameObject _gameObjectPlayer = Singleton<ResourceLoader>.Instance.Load("Prefab/player", tf_playerAINode);
+            GameObject _gameObjectPlayer = Singleton<ResourceLoader>.Instance.Load(GameDefine.PATH_PLAYER, tf_playerAINode);
             _gameObjectPlayer.name = "PlayerAI" + i;
             _gameObjectPlayer.tag = "AI";
             _gameObjectPlayer.GetComponent<SpriteRenderer>().sortingOrder = i + 1;
             PlayerAI playerAI = _gameObjectPlayer.AddComponent<PlayerAI>();
             // AIs move slower than the player (2.2 against 2.5) and take their rank from the spawn
             // index.
-            playerAI.Init(UnitySingleton<MachManager>.Instance.Array_namePlayerAI[i], UnitySingleton<MachManager>.Instance.List_trashEnumAI[i], 2.2f, i, 6, 10, 0.2f, 0.02f, false);
+            playerAI.Init(UnitySingleton<MachManager>.Instance.Array_namePlayerAI[i], UnitySingleton<MachManager>.Instance.List_trashEnumAI[i], GameDefine.PLAYER_SPEED_AI, i, GameDefine.PLAYER_SCORE_NORMAL_AI, GameDefine.PLAYER_SCORE_KILL_AI, GameDefine.PLAYER_ORIGINAEL_SCALE_AI, GameDefine.PLAYER_CHANGE_SCALE_AI, false);
 
             list_playerAI.Add(playerAI);
         }
@@ -279,7 +279,7 @@ public class PlayerManager : UnitySingleton<PlayerManager>
         yield return new WaitForSeconds(Random.Range(2, 7));
         chaseAI.B_chase = false;
         chaseAI = null;
-        yield return new WaitForSeconds(2f);
+        yield return new WaitForSeconds(GameDefine.AI_CHASE_NEXT_CHECK);
         b_AIchase = false;
     }
 

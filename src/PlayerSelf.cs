@@ -114,7 +114,7 @@ public class PlayerSelf : IPlayer
     void CheckAdjustCamera()
     {
         // The camera steps once every 60 points: for example, 130 gives step 2.
-        double currAdjustCameraSize = Math.Floor(I_score / 60f);//一定分数调节一次镜头
+        double currAdjustCameraSize = Math.Floor(I_score / GameDefine.ADJUST_CAMERA_SCORE);//一定分数调节一次镜头
         EventCenter.Broadcast(EGameEvent.eGameEvent_UIAdjustCamera, (int)currAdjustCameraSize);
     }
 

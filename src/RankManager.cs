@@ -22,11 +22,11 @@ public class RankManager : MonoBehaviour
     /// <summary>
     /// 玩家排名组件数组
     /// </summary>
-    private RankItemComponent[] array_rankItem = new RankItemComponent[8];
+    private RankItemComponent[] array_rankItem = new RankItemComponent[GameDefine.RANK_COUNT];
     /// <summary>
     /// 垃圾类型数组
     /// </summary>
-    private Sprite[] array_trash = new Sprite[4];
+    private Sprite[] array_trash = new Sprite[GameDefine.TRASH_COUNT];
 
     private void Start()
     {
@@ -70,7 +70,7 @@ public class RankManager : MonoBehaviour
         tfRankItem = transform.Find("rankItem");
 
         // 初始化游戏玩家可视化内容
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < GameDefine.RANK_COUNT; i++)
         {
             GameObject go = Instantiate(tfRankItem.gameObject);
             go.transform.SetParent(tfRankItmParent);

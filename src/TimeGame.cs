@@ -11,7 +11,7 @@ public class TimeGame : MonoBehaviour
     /// <summary>
     /// 游戏总时长 90s
     /// </summary>
-    private int i_time = 90;
+    private int i_time = GameDefine.GAME_TIME;
     private Text textTime;
 
     private void Awake()

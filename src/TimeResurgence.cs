@@ -11,7 +11,7 @@ public class TimeResurgence : MonoBehaviour
     /// <summary>
     /// 复活倒计时 5s
     /// </summary>
-    private int i_time = 5;
+    private int i_time = GameDefine.RESURGENCE_TIME;
     private Text textTime;
 
     private void Awake()

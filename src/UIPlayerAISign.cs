@@ -36,7 +36,7 @@ public class UIPlayerAISign : MonoBehaviour
     /// <summary>
     /// 玩家AI指示器数组
     /// </summary>
-    private PlayerAISignItemComponent[] array_playerAISign = new PlayerAISignItemComponent[7];
+    private PlayerAISignItemComponent[] array_playerAISign = new PlayerAISignItemComponent[GameDefine.PLAYER_AI_COUNT];
     /// <summary>
     /// AI指示垃圾颜色数组
     /// </summary>
@@ -99,7 +99,7 @@ public class UIPlayerAISign : MonoBehaviour
         }
         // There are exactly 7 markers. The AI list must hold at least 7 entries, and marker i
         // follows AI i.
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < GameDefine.PLAYER_AI_COUNT; i++)
         {
             UpdateSign(list_PlayerAI[i], array_playerAISign[i], tfPlayerSelf);
         }
@@ -126,7 +126,7 @@ public class UIPlayerAISign : MonoBehaviour
         tfPlayerAIItem = transform.Find("playerAIitem");
 
         // 初始化游戏玩家AI指示
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < GameDefine.PLAYER_AI_COUNT; i++)
         {
             GameObject go = Instantiate(tfPlayerAIItem.gameObject);
             go.transform.SetParent(tfPlayerAIItemParent);
