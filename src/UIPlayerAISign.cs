@@ -185,11 +185,11 @@ public class UIPlayerAISign : MonoBehaviour
         playerAISign.imgTrash.color = array_trashColor[(int)playeAI.E_trashType];
 
         Vector3 forwardSelf = tfPlayerSelf.forward;
-        Vector3 forwardAIToSelf = (playeAI.transform.position - tfPlayerSelf.position).normalized; // 玩家本体到AI
+        Vector3 forwardSelfToAI = (playeAI.transform.position - tfPlayerSelf.position).normalized; // 玩家本体到AI
 
         // 需要向上投影 -》计算点积 -》cos(2)
         // ==》 计算指示器在屏幕中的位置
-        Vector3 tempProj = (forwardAIToSelf - forwardSelf);
+        Vector3 tempProj = (forwardSelfToAI - forwardSelf);
         // This is the direction to the AI flattened onto the plane across the player's forward,
         // i.e. where the AI lies around the view centre. If the AI is dead ahead, this becomes
         // zero and the angle below comes out as 90°.
@@ -218,7 +218,7 @@ public class UIPlayerAISign : MonoBehaviour
         // 计算显示物体的逻辑
         if (screenPointAI.x < f_devValue || screenPointAI.x > Screen.width - f_devValue
             || screenPointAI.y < f_devValue || screenPointAI.y > Screen.height - f_devValue
-            || Vector3.Dot(forwardSelf, forwardAIToSelf) < 0)
+            || Vector3.Dot(forwardSelf, forwardSelfToAI) < 0)
         {
             Vector3 postion = Vector3.zero; // 指示器在x=0和y=0的中心点的位置
             if (f_direction == 0)
